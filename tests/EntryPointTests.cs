@@ -12,7 +12,7 @@ namespace Tests
             Console.SetOut(output);
             Console.SetIn(new StringReader(Environment.NewLine));
             Example.Program.Main(args);
-            return output.ToString().Split(Environment.NewLine);
+            return output.ToString().TrimEnd().Split(Environment.NewLine);
         }
 
         [Fact]
@@ -22,7 +22,7 @@ namespace Tests
             var start = Array.FindIndex(lines, line => line.StartsWith("WARN Start project"));
             Assert.InRange(Array.IndexOf(lines, "INFO Main started"), 0, start - 1);
             Assert.True(Array.IndexOf(lines, "INFO Main stopped") > start);
-            Assert.Equal("INFO Plugin stopped.", lines[^2]);
+            Assert.Equal("INFO Plugin stopped.", lines[^1]);
         }
 
         [Fact]
@@ -31,7 +31,7 @@ namespace Tests
             var lines = Run();
             Assert.Contains(lines, line => line.StartsWith("ERROR "));
             Assert.DoesNotContain(lines, line => line.Contains("Start project"));
-            Assert.Equal("INFO Plugin stopped.", lines[^2]);
+            Assert.Equal("INFO Plugin stopped.", lines[^1]);
         }
     }
 }
